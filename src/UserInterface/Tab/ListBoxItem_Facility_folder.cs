@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Data.Event;
 using Data.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UserInterface.Generic;
-using UserInterface.Popup;
 using UserInterface.Tab;
 
 namespace UserInterface.Tab
@@ -36,7 +34,12 @@ namespace UserInterface.Tab
                
                 ListBoxItem lbi = ListBoxItem.Create(m_PrefabListBoxFacility, facility.nameA);
                 lbi.userData = facility;
-                lbi.GetComponent<ListBoxItem_Facility_Folder>();
+                // Placed as OnDrop places a dropped item: right after the folder, hidden while it is closed.
+                m_FacilityItems.Add(lbi);
+                lbi.GetComponent<DraggableListBoxItem>().parentList = this.transform;
+                lbi.transform.SetParent(this.transform.parent);
+                lbi.transform.SetSiblingIndex(this.transform.GetSiblingIndex() + 1 + i);
+                lbi.gameObject.SetActive(isOpen);
             }
 
 
@@ -46,7 +49,11 @@ namespace UserInterface.Tab
             return m_FacilityItems.ToArray();
         }
 
-        public void Collapse() { }
+        public void Collapse()
+        {
+            if (isOpen)
+                OnClick_Item();
+        }
 
      
 
@@ -79,7 +86,7 @@ namespace UserInterface.Tab
 
         public void RemoveModel(int modelID)
         {
-            int index = m_FacilityItems.FindIndex(lbi => lbi.GetComponent<ListBoxItem_AircraftModel>().Model.id == modelID);
+            int index = m_FacilityItems.FindIndex(lbi => ((UserFacility)lbi.userData).id == modelID);
             // FindIndex gives -1 when no item has this id, and then nothing is removed.
             if (index >= 0)
             {
