@@ -183,7 +183,8 @@ public class Host
                 Each<IPointerUpHandler>(held, h => h.OnPointerUp(new PointerEventData { position = Input.mousePosition }));
                 break;
             case "call":
-                Component c = go.GetComponents<Component>().First(k => k.GetType().GetMethod(a[2]) != null);
+                // Methods only: no property setter, so a locked CanvasGroup stays locked.
+                Component c = go.GetComponents<Component>().First(k => k.GetType().GetMethod(a[2])?.IsSpecialName == false);
                 var m = c.GetType().GetMethod(a[2]);
                 m.Invoke(c, a.Length > 3 ? new[] { Convert.ChangeType(int.Parse(a[3]), m.GetParameters()[0].ParameterType) } : null);
                 break;

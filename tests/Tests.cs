@@ -161,13 +161,16 @@ public class Jobs
         Host host = Start();
         Assert.False(host.Find(Plan + "/T1/TruTow").activeSelf);
         host.Run("click " + Plan + "/T1");
+        bool changed = false;
+        Get<AircraftView>(host, Plan + "/T1").onChangedEntityCB += view => changed = true;
         host.Run("drag " + Plan + "/T1/TruTow 20 20 10");
-        RectTransform view = host.Find(Plan + "/T1").transform;
+        Assert.True(changed);
+        RectTransform pose = host.Find(Plan + "/T1").transform;
         UserEntitySnapshot saved = UserProfile.currentUser.aircraft[0].GetSnapshot(Today);
-        Assert.InRange(view.localEulerAngles.z, 1f, 90f);
+        Assert.InRange(pose.localEulerAngles.z, 1f, 90f);
         Assert.Equal(Today, saved.date);
-        Assert.Equal(view.localEulerAngles.z, saved.rotation);
-        Assert.Equal((Vector2)view.anchoredPosition, saved.position);
+        Assert.Equal(pose.localEulerAngles.z, saved.rotation);
+        Assert.Equal((Vector2)pose.anchoredPosition, saved.position);
         Assert.Equal(1u, saved.facilityID);
     }
 
