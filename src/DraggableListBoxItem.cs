@@ -11,10 +11,10 @@ public class DraggableListBoxItem : MonoBehaviour, IBeginDragHandler, IDragHandl
     {
         
      Debug.Log("Begin Drag");
+        siblingIndex = transform.GetSiblingIndex();
         // Moving up to the list's parent frees the item from the list's layout while it is
         // dragged.
         transform.parent = transform.parent.parent;
-        siblingIndex = transform.GetSiblingIndex();
         transform.SetAsLastSibling();
         transform.position = new Vector3(transform.position.x, Input.mousePosition.y);
         // Off during the drag so the pointer reaches whatever lies beneath, not this item.

@@ -36,7 +36,7 @@ namespace UserInterface.Tab
                 lbi.userData = facility;
                 // Placed as OnDrop places a dropped item: right after the folder, hidden while it is closed.
                 m_FacilityItems.Add(lbi);
-                lbi.GetComponent<DraggableListBoxItem>().parentList = this.transform;
+                lbi.GetComponent<DraggableListBoxItem>().parentList = this.transform.parent;
                 lbi.transform.SetParent(this.transform.parent);
                 lbi.transform.SetSiblingIndex(this.transform.GetSiblingIndex() + 1 + i);
                 lbi.gameObject.SetActive(isOpen);
@@ -117,7 +117,7 @@ namespace UserInterface.Tab
             GameObject myDraggedObject;
             //Append the item to the parent
 
-            //Change the parent of the dragged object to new parent's folder.
+            //Change the parent of the dragged object to the folder's list.
             myDraggedObject = eventData.pointerDrag;
             if (myDraggedObject == null)
             {
@@ -131,11 +131,16 @@ namespace UserInterface.Tab
             // Marks the dragged item as taken by this folder.
             dragObjectProp.isDropped = true;
             ListBoxItem script = myDraggedObject.GetComponent<ListBoxItem>();
+            // An item taken from a folder, this one too, leaves that folder first.
+            foreach (ListBoxItem_Facility_Folder folder in dragObjectProp.parentList.GetComponentsInChildren<ListBoxItem_Facility_Folder>())
+            {
+                folder.m_FacilityItems.Remove(script);
+            }
             m_FacilityItems.Add(script);
-            dragObjectProp.parentList = this.transform;
+            dragObjectProp.parentList = this.transform.parent;
             // The item becomes a sibling of the folder row, not its child, so the folder's place
             // in the list decides where its items show.
-            dragObjectProp.transform.SetParent(dragObjectProp.parentList.transform.parent);
+            dragObjectProp.transform.SetParent(dragObjectProp.parentList);
           
                    
             // The item goes right after the folder, so the newest drop is listed first under it.
