@@ -125,9 +125,9 @@ namespace UserInterface.Facility
             else
                 angleInDegrees = Vector2.SignedAngle(Vector2.left, direction);
 
-            // Only an exact straight-ahead or straight-behind angle translates. Any other angle
-            // rotates the aircraft.
-            if (angleInDegrees == 0f || Mathf.Abs(angleInDegrees) == 180f)
+            // Within a degree of straight ahead or straight behind the aircraft translates. Any
+            // other angle rotates it.
+            if (Mathf.Abs(angleInDegrees) < 1f || Mathf.Abs(angleInDegrees) > 179f)
             {
                 // Move plane forwards or backyards
                 m_AircraftView.rectTransform.Translate(direction.normalized * m_RotationSpeed);
