@@ -139,6 +139,7 @@ namespace UserInterface.Facility.Timeline
             m_ViewedYear = today.Year;
             m_ViewedDay = today.Day;
             m_ViewedHour = System.DateTime.Now.Hour;
+            m_YearButtons[0].SetIsOnWithoutNotify(true);
 
             DateTime newdate = new DateTime(m_ViewedYear, m_ViewedMonth, m_ViewedDay, m_ViewedHour, 0, 0);
             this.SetDate(newdate);
@@ -253,7 +254,8 @@ namespace UserInterface.Facility.Timeline
                 {
                     if (m_ViewedYear == System.DateTime.Today.Year)
                     {
-                        SetDay(System.DateTime.Today.Day);
+                        // The day buttons are still the old month's until SetDate rebuilds them.
+                        m_ViewedDay = System.DateTime.Today.Day;
                         SetHour(System.DateTime.Now.Hour);
                     }
                     else
@@ -291,7 +293,8 @@ namespace UserInterface.Facility.Timeline
                         //Set the date to the selected day
                         DateTime dateTime = new DateTime(GetYear(m_ViewedMonth, i + 1), m_ViewedMonth, i + 1);
                         m_ViewedDay = i + 1;
-                        this.SetDate(dateTime);
+                        // Today is selected at the current hour, as UpdateHour shows it.
+                        this.SetDate(CompareWithToday(dateTime) ? dateTime.AddHours(System.DateTime.Now.Hour) : dateTime);
                     }
                 }
 
@@ -655,8 +658,8 @@ namespace UserInterface.Facility.Timeline
                 }
             }
 
-            // Reset is enabled only when the selection is not exactly today at midnight.
-            m_ResetButton.interactable = (m_SelectedDate != today);
+            // Reset is enabled only when the selection is not today at the current hour, where reset goes.
+            m_ResetButton.interactable = (m_SelectedDate != today.AddHours(System.DateTime.Now.Hour));
 
             this.DisablePastMonths();
 
@@ -669,7 +672,7 @@ namespace UserInterface.Facility.Timeline
         public void OnClick_Reset()
         {
             //this prevent auto-refreshing if the user press the button without touching anything else.
-            if (m_SelectedDate == System.DateTime.Today)
+            if (m_SelectedDate == System.DateTime.Today.AddHours(System.DateTime.Now.Hour))
                 return;
 
             onResetClickedCB?.Invoke(m_SelectedDate);
