@@ -63,13 +63,17 @@ public class Jobs
         }
     }).Replace("\"_", "\""));
 
-    /// <summary>Sets the timeline's date, turning to the date's year first (its setter keeps the viewed year).</summary>
+    /// <summary>
+    /// Sets the timeline's date, turning to the date's year first (its setter keeps the viewed year),
+    /// then runs a frame, so the days of the month it left are gone.
+    /// </summary>
     static TimelineController Show(Host host, DateTime date)
     {
         var timeline = Get<TimelineController>(host, "Canvas/Timeline");
         if (date.Year != Today.Year)
             timeline.onSelect_Year(date.Year - Today.Year);
         timeline.selectedDate = date;
+        host.Run("frames 1");
         return timeline;
     }
 
@@ -126,8 +130,10 @@ public class Jobs
     {
         Host host = Start();
         var folder = Get<ListBoxItem_Facility_Folder>(host, Folder);
-        host.Run("drop Canvas/FacilityList/Unfiled Canvas/Timeline");
-        Assert.Equal("FacilityList", host.Find("Canvas/FacilityList/Unfiled").transform.parent.name);
+        host.Run("click " + Folder + "/Arrow");
+        host.Run("drop Canvas/FacilityList/#1 Canvas/Timeline");
+        Assert.Equal("FacilityList", folder.m_FacilityItems[0].transform.parent.name);
+        Assert.Equal(1, folder.m_FacilityItems[0].transform.GetSiblingIndex());
         Assert.Equal("Facilities", folder.labelText.text);
         host.Run("call " + Folder + " RemoveModel 2");
         Assert.Equal(new[] { "A" }, folder.m_FacilityItems.Select(i => i.label));
@@ -135,7 +141,6 @@ public class Jobs
         host.Run("call " + Folder + " SortToTop");
         Assert.Equal(new[] { "ListBoxItem_Facility_Folder", "ListBoxItem_Facility", "Unfiled" },
             host.Find("Canvas/FacilityList").transform.Cast<Transform>().Select(t => t.name));
-        host.Run("click " + Folder + "/Arrow");
         host.Run("call " + Folder + " Collapse");
         Assert.False(folder.m_FacilityItems[0].gameObject.activeSelf);
         Assert.Equal(0f, host.Find(Folder + "/Arrow").transform.localEulerAngles.z);
@@ -172,6 +177,13 @@ public class Jobs
         Assert.Equal(pose.localEulerAngles.z, saved.rotation);
         Assert.Equal((Vector2)pose.anchoredPosition, saved.position);
         Assert.Equal(1u, saved.facilityID);
+        // Towed straight ahead of its nose, the aircraft moves along it without turning.
+        UserProfile.currentUser.aircraft[0].SetSnapshot(Today, 1, new Vector2(-20, 0), 45f);
+        Show(host, Today);
+        host.Run("drag " + Plan + "/T1/TruTow 20 20 10");
+        Assert.Equal(45f, pose.localEulerAngles.z, 3);
+        Assert.InRange(pose.anchoredPosition.y, 5f, 20f);
+        Assert.Equal(pose.anchoredPosition.y, pose.anchoredPosition.x + 20f, 3);
     }
 
     [Fact]
@@ -256,6 +268,19 @@ public class Jobs
         host.Run("click Canvas/Timeline/Reset");
         Assert.Equal(tomorrow.AddHours(3), reset);
         Assert.Equal(Today, timeline.selectedDate.Date);
+        // Today's month picked from a shorter month, and today's day picked from another day, select today at this hour.
+        DateTime now = Today.AddHours(DateTime.Now.Hour);
+        timeline.OnSelect_Month(2);
+        timeline.OnSelect_Month(Today.Month);
+        Assert.Equal(now, timeline.selectedDate);
+        Show(host, Today.AddDays(Today.Day == 1 ? 1 : -1));
+        host.Run("click Canvas/Timeline/Days/#" + (Today.Day - 1));
+        Assert.Equal(now, timeline.selectedDate);
+        // Shown again after a later year was picked, the timeline is back at this year.
+        host.Run("click Canvas/Timeline/Years/Y1");
+        timeline.gameObject.SetActive(false);
+        timeline.gameObject.SetActive(true);
+        Assert.True(Get<Toggle>(host, "Canvas/Timeline/Years/Y0").isOn);
         if (Today.Month > 1)
             Assert.False(host.Find("Canvas/Timeline/Months/Jan").GetComponent<Toggle>().interactable);
     }
