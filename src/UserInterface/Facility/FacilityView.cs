@@ -90,7 +90,7 @@ namespace UserInterface.Facility
         {
             if (GetComponent<UnityEngine.UI.Toggle>().isOn)
             {
-                m_FacilityRenderer.backColor = new UnityEngine.Color(0, 1, 1, 1);
+                m_FacilityRenderer.backColor = UnityEngine.Color.cyan;
             }
             else
             {

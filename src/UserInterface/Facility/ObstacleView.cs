@@ -98,7 +98,7 @@ namespace UserInterface.Facility
 
             Color backColor;
             if (GetComponent<UnityEngine.UI.Toggle>().isOn)
-                backColor = new Color(0, 1, 1, 1);
+                backColor = Color.cyan;
             else
                 backColor = category.backgroundColor;
 
