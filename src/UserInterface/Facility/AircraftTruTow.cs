@@ -33,10 +33,10 @@ namespace UserInterface.Facility
             RectTransform pr = this.GetComponent<RectTransform>();
             //if no landing gear use reticle for approximate data
             if (!aircraftView.userAircraft.aircraftModel.hasLandingGear)
-                (base.GetComponent<Image>()).sprite = m_ApproximateDataReticle;
+                GetComponent<Image>().sprite = m_ApproximateDataReticle;
             // The red state is inferred from the sprite's name, so renaming the sprite asset
             // changes this result.
-            if (base.gameObject.GetComponent<Image>().sprite.name.Contains("red"))
+            if (GetComponent<Image>().sprite.name.Contains("red"))
                 redReticle = true;
             // This must run after UpdateSize. The anchored position puts the handle on the model's
             // nose gear.
@@ -102,8 +102,7 @@ namespace UserInterface.Facility
 
             // The pivot goes back to centre before saving, so the stored position is always the
             // aircraft's centre, not the turning pivot.
-            Vector2 newPivot = new Vector2(0.5f, 0.5f);
-            SetPivot(newPivot);
+            SetPivot(new Vector2(0.5f, 0.5f));
 
             // This saves on every moving frame, so the layout is kept even if the drag ends
             // abnormally.
@@ -197,8 +196,7 @@ namespace UserInterface.Facility
 
             m_IsDragging = false;
             // Set pivot back to center
-            Vector2 newPivot = new Vector2(0.5f, 0.5f);
-            SetPivot(newPivot);
+            SetPivot(new Vector2(0.5f, 0.5f));
 
             m_AircraftView.userEntity.SetSnapshot(m_AircraftView.snapshotDate,
                                             m_AircraftView.userEntity.GetFacilityID(m_AircraftView.snapshotDate),
@@ -215,7 +213,7 @@ namespace UserInterface.Facility
         /// </summary>
         private void SetPivot(Vector2 pivot)
         {
-            Vector3 deltaPosition = (Vector3)(m_AircraftView.rectTransform.pivot - pivot);
+            Vector3 deltaPosition = m_AircraftView.rectTransform.pivot - pivot;
             deltaPosition.Scale(m_AircraftView.rectTransform.rect.size);
             deltaPosition.Scale(m_AircraftView.rectTransform.localScale);
             deltaPosition = m_AircraftView.rectTransform.localRotation * deltaPosition;

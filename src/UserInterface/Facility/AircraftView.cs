@@ -122,15 +122,15 @@ namespace UserInterface.Facility
                         break;
                     case LabelData.Time_Out:
                         if (aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeOut != null)
-                            retrieved = ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeOut)).TimeOfDay.Hours.ToString().PadLeft(2, "0".ToCharArray()[0]) + ":" + ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeOut)).TimeOfDay.Minutes.ToString().PadLeft(2, "0".ToCharArray()[0]);
+                            retrieved = ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeOut)).TimeOfDay.Hours.ToString().PadLeft(2, '0') + ":" + ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeOut)).TimeOfDay.Minutes.ToString().PadLeft(2, '0');
                         else
-                            retrieved = ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 2].TimeOut)).TimeOfDay.Hours.ToString().PadLeft(2, "0".ToCharArray()[0]) + ":" + ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 2].TimeOut)).TimeOfDay.Minutes.ToString().PadLeft(2, "0".ToCharArray()[0]);
+                            retrieved = ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 2].TimeOut)).TimeOfDay.Hours.ToString().PadLeft(2, '0') + ":" + ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 2].TimeOut)).TimeOfDay.Minutes.ToString().PadLeft(2, '0');
                         break;
                     case LabelData.Time_In:
                         if (aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeIn != null)
-                            retrieved = ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeIn)).TimeOfDay.Hours.ToString().PadLeft(2, "0".ToCharArray()[0]) + ":" + ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeIn)).TimeOfDay.Minutes.ToString().PadLeft(2, "0".ToCharArray()[0]);
+                            retrieved = ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeIn)).TimeOfDay.Hours.ToString().PadLeft(2, '0') + ":" + ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 1].TimeIn)).TimeOfDay.Minutes.ToString().PadLeft(2, '0');
                         else
-                            retrieved = ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 2].TimeIn)).TimeOfDay.Hours.ToString().PadLeft(2, "0".ToCharArray()[0]) + ":" + ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 2].TimeIn)).TimeOfDay.Minutes.ToString().PadLeft(2, "0".ToCharArray()[0]);
+                            retrieved = ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 2].TimeIn)).TimeOfDay.Hours.ToString().PadLeft(2, '0') + ":" + ((DateTime)(aircraft.Snapshots[aircraft.Snapshots.Count - 2].TimeIn)).TimeOfDay.Minutes.ToString().PadLeft(2, '0');
                         break;
                 }
             }

@@ -113,10 +113,10 @@ namespace UserInterface.Generic
             
             for (int i = 0; i < vertices.Length; i++)
             {
-                vertices[i] = (vertices[i]) / scale;
+                vertices[i] = vertices[i] / scale;
                 vertices[i].x = vertices[i].x * size;
                 vertices[i].y = vertices[i].y * size;
-            };
+            }
         }
 
         /// <summary>

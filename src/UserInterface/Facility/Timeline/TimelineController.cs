@@ -177,7 +177,7 @@ namespace UserInterface.Facility.Timeline
             for (int i = m_YearContainer.childCount - 1; i >= 0; i--)
             {
                 //initialize the label
-                m_YearButtons[i].GetComponent<TimelineButton>().Initialize(m_YearToggleGroup, (thisYear + i).ToString());
+                m_YearButtons[i].Initialize(m_YearToggleGroup, (thisYear + i).ToString());
 
                 if (System.DateTime.Now.Year == (thisYear + i))
                 {
@@ -433,7 +433,7 @@ namespace UserInterface.Facility.Timeline
             for (int i = 0; i < dates; i++)
             {
                 //instantiate day instance
-                var dayButtonObject = GameObject.Instantiate(m_DayPrefab, m_DayContainer) as GameObject;
+                var dayButtonObject = GameObject.Instantiate(m_DayPrefab, m_DayContainer);
                 //Add listener for when its toggled
                 dayButtonObject.GetComponent<Toggle>().onValueChanged.AddListener(OnSelect_Day);
                 TimelineButton thisTimelineButton = dayButtonObject.GetComponent<TimelineButton>();
@@ -485,14 +485,9 @@ namespace UserInterface.Facility.Timeline
         /// <returns></returns>
         bool CompareWithToday(DateTime date)
         {
-            int thisMonth = date.Month;
-            int thisDay = date.Day;
-            int thisYear = date.Year;
-
-
             DateTime todayDate = System.DateTime.Today;
 
-            if (thisYear == todayDate.Year && thisMonth == todayDate.Month && thisDay == todayDate.Day)
+            if (date.Year == todayDate.Year && date.Month == todayDate.Month && date.Day == todayDate.Day)
             {
                 return true;
             }
@@ -534,8 +529,6 @@ namespace UserInterface.Facility.Timeline
         {
             //get information
             DateTime today = System.DateTime.Today;
-            Color defaultColor = m_ButtonDefaultColor;
-            Color changedColor = m_ButtonChangedColor;
             // Obtain info for UserAircraft
             UserAircraft[] userAircrafts = UserProfile.currentUser.GetAircraftInFacilityOnAnyDate(m_FacilityID);
 
@@ -543,7 +536,7 @@ namespace UserInterface.Facility.Timeline
             for (int i = 0; i < m_MonthButtons.Count; i++)
             {
                 //colors the buttons with default color
-                m_MonthButtons[i].backgroundColor = defaultColor;
+                m_MonthButtons[i].backgroundColor = m_ButtonDefaultColor;
                 m_MonthButtons[i].fontStyle = FontStyle.Normal;
 
                 int currentYear = GetYear(i + 1, today.Day);
@@ -562,7 +555,7 @@ namespace UserInterface.Facility.Timeline
                     // buttons are reset and coloured.
                     if (m_ViewedMonth == checkDateTime.Month)
                     {
-                        m_DayButtons[j].backgroundColor = defaultColor;
+                        m_DayButtons[j].backgroundColor = m_ButtonDefaultColor;
                         m_DayButtons[j].fontStyle = FontStyle.Normal;
                     }
 
@@ -599,13 +592,13 @@ namespace UserInterface.Facility.Timeline
                         if (checkDateTime.Month != m_ViewedMonth)
                             break;
 
-                        m_DayButtons[j].backgroundColor = changedColor;
+                        m_DayButtons[j].backgroundColor = m_ButtonChangedColor;
                     }
                 }
 
                 if (showMonthAsChanged)
                 {
-                    m_MonthButtons[i].backgroundColor = changedColor;
+                    m_MonthButtons[i].backgroundColor = m_ButtonChangedColor;
                 }
             }
 
@@ -623,7 +616,7 @@ namespace UserInterface.Facility.Timeline
             //reset back to default
             for (int i = 0; i < m_HourButtons.Count; i++)
             {
-                m_HourButtons[i].backgroundColor = defaultColor;
+                m_HourButtons[i].backgroundColor = m_ButtonDefaultColor;
             }
             //color the hours
             foreach (UserAircraft aircraft in userAircrafts)
@@ -640,7 +633,7 @@ namespace UserInterface.Facility.Timeline
                     {
                         //if it fits, we put it in the matching hour button.
                         int timeIn = es.TimeIn.Value.Hour;
-                        m_HourButtons[timeIn].backgroundColor = changedColor;
+                        m_HourButtons[timeIn].backgroundColor = m_ButtonChangedColor;
                     }
                 }
                 if (es.TimeOut != null)
@@ -652,7 +645,7 @@ namespace UserInterface.Facility.Timeline
                         //skip to the next hour to avoid confusion.
                         if (timeOut < 23)
                         {
-                            m_HourButtons[timeOut + 1].backgroundColor = changedColor;
+                            m_HourButtons[timeOut + 1].backgroundColor = m_ButtonChangedColor;
                         }
                     }
                 }
