@@ -109,7 +109,7 @@ namespace UserInterface.Facility.Timeline
                 m_MonthButtons.Add(monthPart.GetComponent<TimelineButton>());
             }
 
-            Inititialize_Years();
+            Initialize_Years();
 
             //get the Today
             m_ViewedHour = System.DateTime.Now.Hour;
@@ -168,7 +168,7 @@ namespace UserInterface.Facility.Timeline
         /// Initializes the existing year buttons with their labels and toggle group,
         /// selects the present year and colors the labels
         /// </summary>
-        void Inititialize_Years()
+        void Initialize_Years()
         {
             int thisYear = System.DateTime.Today.Year;
             m_ViewedYear = thisYear;
